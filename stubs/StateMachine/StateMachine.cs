@@ -1,6 +1,7 @@
 // Replacement for the MonsterLove state machine library (outside code; written from its callers):
 // binds a component's <State>_Enter, <State>_Exit and <State>_Update methods and switches between
-// them with Unity's coroutines, as DESIGN.md describes.
+// them with Unity's coroutines, as DESIGN.md describes. While an Enter or Exit coroutine runs, the
+// state's _Update waits; it starts on the frame after the Enter coroutine ends.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -108,14 +109,14 @@ namespace MonsterLove.StateMachine
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
+                EngineHost.Report(e.InnerException);
                 return null;
             }
         }
 
         void Update()
         {
-            if (hasState && !exiting) Invoke(handlers[State].update);
+            if (hasState && !exiting && (enterRoutine == null || enterRoutine.done)) Invoke(handlers[State].update);
         }
     }
 

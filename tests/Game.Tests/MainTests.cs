@@ -43,13 +43,27 @@ namespace Game.Tests
             Assert.Contains("<color=#FF7D02>27%</color> SCAN COMPLETE", Text(s, "RoomScanStatusText"));
             s.Do("plane f2 floor 0 0 5 3 2.5", "frame");
             Assert.Contains("<color=#77F602>77%</color>", Text(s, "RoomScanStatusText"));
-            s.Do("plane f3 floor 3 0 2 2 2", "wait 3");
+            s.Do("plane f3 floor 3 0 2 2 2", "wait 4");
             Assert.Equal("ROOM SCAN COMPLETE", Text(s, "RoomScanStatusText"));
             Assert.Equal(new[] { "0/3 OBJECTS PLACED", "ATTACK 1", "0 PURGES", "1:00" },
                 new[] { Text(s, "PlacementStatusText"), Text(s, "CurrentPurgeText"), Text(s, "PurgeSurvivedText"), Text(s, "TimerText") });
             Assert.Equal(s.Find("ARPlane f2").transform, s.Find("GroundShadowPlane").transform.parent);
             Assert.Null(s.Find("PlanePlacementMarker(Clone)"));
             Assert.True(s.Logged("analytics: floor_scan_complete floor_scan_time="));
+        }
+
+        [Fact]
+        public void FloorScanStartsOnlyOnceTheScanPopUpIsAnswered()
+        {
+            using Session s = Main(viaStartup: true);
+            s.Do("plane f0 floor 0 0 1.7 4 5", "wait 4");
+            Assert.Equal(("SCAN YOUR FLOOR", ""), (Text(s, "PopUpTitle"), Text(s, "RoomScanStatusText")));
+            s.Do("click PopUpOkButton", "wait 2.9");
+            Assert.Contains("133%", Text(s, "RoomScanStatusText"));
+            s.Do("wait 0.3");
+            Assert.Equal("ROOM SCAN COMPLETE", Text(s, "RoomScanStatusText"));
+            s.Do("wait 1");
+            Assert.True(s.Logged("analytics: floor_scan_complete floor_scan_time=3.0"));
         }
 
         [Fact]
