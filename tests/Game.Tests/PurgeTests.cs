@@ -103,6 +103,7 @@ namespace Game.Tests
             var breathing = new List<float>();
             var heartbeat = new List<float>();
             var attacks = new List<(float time, DefenseItem item, int attack, string clip)>();
+            float longestAttackSound = 0;
             while (Time.time < t0 + 59.9f)
             {
                 var before = events.Select(e => e.itemAffected).Distinct().ToDictionary(i => i, i => i.GetComponentInChildren<Animator>().GetInteger("attack"));
@@ -116,6 +117,10 @@ namespace Game.Tests
                 {
                     attacks.Add((Time.time - t0, item, item.GetComponentInChildren<Animator>().GetInteger("attack"), Playing(s, item.name)));
                 }
+                if (Playing(s, "Barricade(Clone)")?.StartsWith("barricade_attack_") == true)
+                {
+                    longestAttackSound = Math.Max(longestAttackSound, Time.time - t0 - attacks.Last(a => a.item.name == "Barricade(Clone)").time);
+                }
             }
             Assert.Equal(Enumerable.Range(0, seconds[0] + 1).Reverse(), seconds);
             Assert.Equal(events.Count, attacks.Count);
@@ -126,6 +131,7 @@ namespace Game.Tests
                 Assert.Equal(events.Take(i + 1).Count(e => e.itemAffected == attacks[i].item), attacks[i].attack);
                 if (attacks[i].item.name == "Barricade(Clone)") Assert.Equal("barricade_attack_" + attacks[i].attack, attacks[i].clip);
             }
+            Assert.InRange(longestAttackSound, 1.4f, 1.5f);
             List<float> vibrations = LogTimes("] vibrate");
             Assert.Equal(events.Count, vibrations.Count);
             for (int i = 0; i < events.Count; i++) Assert.Equal(t0 + events[i].eventTime, vibrations[i], 0.1f);

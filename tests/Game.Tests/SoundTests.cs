@@ -1,4 +1,6 @@
-// Job 19: music from Startup into the next scene with its cross-fade; interface sounds played, queued and stopped.
+// Job 19: music from Startup into Main with its cross-fade; interface sounds played, queued and stopped.
+using System.Collections.Generic;
+using System.Linq;
 using LansaRen.ThePurgeAR;
 using Player;
 using UnityEngine;
@@ -9,7 +11,7 @@ namespace Game.Tests
     public class SoundTests
     {
         [Fact]
-        public void StartupMusicPersistsAndCrossFadesToTheNextClip()
+        public void StartupMusicPersistsAndCrossFadesIntoPreparation()
         {
             using Session s = new Session();
             s.Do("wait 0.1", "click PopUpOkButton", "wait 0.1");
@@ -18,17 +20,18 @@ namespace Game.Tests
             Assert.Equal("HowTo", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Same(music, s.Get<MusicManager>("MusicManager"));
             AudioSource source = music.GetComponent<AudioSource>();
-            Assert.Equal("music_startup_loop", source.clip.name);
             Assert.True(source.isPlaying);
-            s.Do("send MusicManager FadeOutMusic");
-            music.StartMusic(Assets.PreparationMusic);
-            s.Do("wait 0.25");
-            Assert.Equal(("music_startup_loop", 0.5f), (source.clip.name, (float)System.Math.Round(source.volume, 1)));
-            s.Do("wait 0.3");
-            Assert.Equal("music_preparation", source.clip.name);
-            Assert.True(source.volume < 0.2f);
-            s.Do("wait 0.5");
-            Assert.Equal(1f, source.volume);
+            s.Do("wait 0.6", "click HowToExitButton", "wait 0.3", "click PopUpOkButton");
+            var heard = new List<(string clip, float volume)>();
+            for (int i = 0; i < 75; i++)
+            {
+                s.Do("frame");
+                heard.Add((source.clip.name, source.volume));
+            }
+            Assert.Equal("Main", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.InRange(heard.Count(h => h.clip == "music_startup_loop" && h.volume < 1), 14, 16);
+            Assert.InRange(heard.Count(h => h.clip == "music_preparation" && h.volume < 1), 14, 16);
+            Assert.Equal(("music_preparation", 1f), heard.Last());
         }
 
         [Fact]

@@ -482,6 +482,7 @@ namespace LansaRen.ThePurgeAR
                 {
                     source.clip = ad.attackAudioClips[animationIndex - 1];
                     source.volume = 1;
+                    source.loop = false;
                     source.Play();
                 }
                 else

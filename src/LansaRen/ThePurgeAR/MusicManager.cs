@@ -23,7 +23,7 @@ namespace LansaRen.ThePurgeAR
 
         /// <summary>
         /// Only the two fading states make CheckFade do any work; a clip started directly by
-        /// StartMusic leaves the state unchanged.
+        /// StartMusic sets the state to playing, so the next clip change fades.
         /// </summary>
         AudioState state;
         AudioSource audioSource;
@@ -86,6 +86,7 @@ namespace LansaRen.ThePurgeAR
                 audioSource.loop = currentMusic.looping;
 
                 audioSource.Play();
+                state = AudioState.playing;
             }
             else
             {
