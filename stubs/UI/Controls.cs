@@ -77,9 +77,13 @@ namespace UnityEngine.UI
             if (m_Content != null) m_PrevPosition = m_Content.position;
         }
 
+        /// <summary>Lays out the content first, as the engine rebuilds layout before a scroll rect reports a change.</summary>
         void LateUpdate()
         {
-            if (m_Content == null || m_Content.position == m_PrevPosition) return;
+            if (m_Content == null) return;
+            VerticalLayoutGroup layout = m_Content.GetComponent<VerticalLayoutGroup>();
+            if (layout != null) layout.Layout();
+            if (m_Content.position == m_PrevPosition) return;
             m_PrevPosition = m_Content.position;
             m_OnValueChanged.Invoke(normalizedPosition);
         }
@@ -100,7 +104,7 @@ namespace UnityEngine.UI
         protected override void OnEnable() { Layout(); }
         void LateUpdate() { Layout(); }
 
-        void Layout()
+        internal void Layout()
         {
             List<Transform> children = new List<Transform>();
             float total = 0;

@@ -1,4 +1,5 @@
 // Jobs 4 to 8 and 16 to 18: the Main scene driven through the Player's commands.
+using System.Linq;
 using LansaRen.ThePurgeAR;
 using Player;
 using UnityEngine;
@@ -112,11 +113,14 @@ namespace Game.Tests
         {
             using Session s = Main();
             s.ScanFloor();
+            AudioSource ui = s.Get<AudioSource>("UIAudioManager");
+            bool Ticked(string line) { ui.Stop(); s.Do(line); return ui.isPlaying && ui.clip.name == "ui_scrollTray"; }
             s.Do("click DefensesButton", "wait 0.6");
-            s.Do("scroll DefenseTray 0.5");
-            Assert.Contains("playing ui_scrollTray", s.Screen());
+            Assert.Equal("ui_defenseTrayOpen", ui.clip.name);
+            Assert.Equal(new[] { false, false, true, true }, new[] { "0.996", "0.992", "0.988", "0.938" }.Select(y => Ticked("scroll DefenseTray " + y)));
             Assert.Equal("pointer down on HUDPanel", s.Do("click HUDPanel"));
             s.Do("wait 0.6");
+            Assert.False(Ticked("scroll DefenseTray 0.5"));
             Assert.Equal(GameManager.States.Preparation, GameManager.instance.gameState);
             Assert.False(s.Get<Button>("DefenseItemButton").interactable);
         }

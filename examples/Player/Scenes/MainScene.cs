@@ -85,6 +85,7 @@ namespace Player
             ScrollRect scroll = view.AddComponent<ScrollRect>();
             view.AddComponent<ScrollerMonitor>();
             GameObject content = B.Ui("DefenseTrayContent", view.transform);
+            ((RectTransform)content.transform).sizeDelta = new Vector2(320, 1920);
             content.AddComponent<VerticalLayoutGroup>().spacing = 20;
             content.AddComponent<DefenseItemContentScroller>();
             ((RectTransform)B.Ui("DefenseTrayHeader", content.transform).transform).sizeDelta = new Vector2(300, 300);
