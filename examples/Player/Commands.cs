@@ -178,6 +178,7 @@ namespace Player
                 if (button != null) parts.Add("button " + (button.interactable && button.enabled ? "on" : "off"));
                 Image image = go.GetComponent<Image>();
                 if (image != null && image.enabled && image.sprite != null) parts.Add("image " + (image.sprite.name.Length > 0 || image.sprite.texture == null ? image.sprite.name : image.sprite.texture.name));
+                if (image != null && image.enabled && image.material.HasProperty("_Cutoff")) parts.Add("cutoff " + image.material.GetFloat("_Cutoff").ToString("0.00", CultureInfo.InvariantCulture));
                 RawImage raw = go.GetComponent<RawImage>();
                 if (raw != null && raw.enabled && raw.texture != null) parts.Add("texture " + raw.texture.name);
                 Animator animator = go.GetComponent<Animator>();

@@ -37,6 +37,12 @@ namespace UnityEngine
             floats[name] = value;
         }
 
+        /// <summary>Whether the property has been set (there is no shader here to declare it).</summary>
+        public bool HasProperty(string name)
+        {
+            return floats.ContainsKey(name);
+        }
+
         public float GetFloat(string name)
         {
             float value;

@@ -88,10 +88,11 @@ namespace Game.Tests
             using Session s = PreparedViaStartup();
             MusicManager music = Object.FindObjectOfType<MusicManager>();
             Analytics analytics = Object.FindObjectOfType<Analytics>();
-            s.Do("click HUDExitButton");
-            Assert.Equal("trigger show", Last(s, "QuitConfirmationPanel"));
-            s.Do("click NoQuitButton");
-            Assert.Equal("trigger hide", Last(s, "QuitConfirmationPanel"));
+            Material swipe = s.Get<Image>("QuitSwipe").material;
+            s.Do("click HUDExitButton", "wait 0.9");
+            Assert.Equal(("trigger show", 0.006f), (Last(s, "QuitConfirmationPanel"), swipe.GetFloat("_Cutoff")));
+            s.Do("click NoQuitButton", "wait 0.9");
+            Assert.Equal(("trigger hide", 1f), (Last(s, "QuitConfirmationPanel"), swipe.GetFloat("_Cutoff")));
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
 
             s.Do("click HUDExitButton", "click YesQuitButton", "wait 0.5");

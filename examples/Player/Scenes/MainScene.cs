@@ -120,6 +120,8 @@ namespace Player
             DefensesUnlockedPanel unlocked = Panel<DefensesUnlockedPanel>("DefensesUnlockedPanel", ui, out t);
             B.Animator(t.gameObject, 0.85f);
             unlocked.paintSwipe = B.Picture("DefensesUnlockedSwipe", t);
+            unlocked.paintSwipe.material = new Material("paint_swipe");
+            t.gameObject.AddComponent<PaintSwipeClips>().panel = unlocked;
             B.Label("DefensesUnlockedTitle", t, "DEFENSES UNLOCKED");
             B.Button("SeeThemNowButton", t, unlocked, "SeeThemNowButton", null, "SEE THEM NOW");
             B.Button("CloseDefensesUnlockedButton", t, unlocked, "ExitDefensesUnlockedPanelButton", null, "LATER");
@@ -127,6 +129,8 @@ namespace Player
             QuitConfirmationPanel quit = Panel<QuitConfirmationPanel>("QuitConfirmationPanel", ui, out t);
             B.Animator(t.gameObject, 0.85f);
             quit.paintSwipe = B.Picture("QuitSwipe", t);
+            quit.paintSwipe.material = new Material("paint_swipe");
+            t.gameObject.AddComponent<PaintSwipeClips>().panel = quit;
             B.Label("QuitQuestionText", t, "QUIT TO THE TITLE SCREEN?");
             B.Button("YesQuitButton", t, quit, "YesQuitButton", null, "YES");
             B.Button("NoQuitButton", t, quit, "NoQuitButton", null, "NO");
@@ -174,6 +178,22 @@ namespace Player
         {
             Button b = B.Button(name, parent, null, null, null, url);
             b.onClick.AddPersistentListener(b.gameObject.AddComponent<T>(), method, url);
+        }
+    }
+
+    /// <summary>The events in a paint-swipe panel's show and hide clips: StartSwipe on "show", HideSwipe on "hide".</summary>
+    public class PaintSwipeClips : MonoBehaviour
+    {
+        public PaintSwipePanel panel;
+        string seen;
+
+        void LateUpdate()
+        {
+            string last = GetComponent<Animator>().history.LastOrDefault(h => h == "trigger show" || h == "trigger hide");
+            if (last == seen || last == null) return;
+            seen = last;
+            if (last == "trigger show") panel.StartSwipe();
+            else panel.HideSwipe();
         }
     }
 
