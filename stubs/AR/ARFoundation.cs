@@ -70,10 +70,18 @@ namespace UnityEngine.XR.ARFoundation
     /// <summary>The AR session: tracking runs while it is enabled on an active object.</summary>
     public class ARSession : MonoBehaviour
     {
+        const string CameraPermission = "android.permission.CAMERA";
+
+        /// <summary>The phone's AR service asks for the camera when the session starts; it tracks only with it.</summary>
         void OnEnable()
         {
             ARHost.Hook();
-            ARSubsystemManager.SetState(ARSystemState.SessionTracking);
+            bool granted = AndroidPermissionsManager.IsPermissionGranted(CameraPermission);
+            if (!granted)
+            {
+                AndroidPermissionsManager.RequestPermission(new[] { CameraPermission }, new AndroidPermissionCallback(p => granted = true, null));
+            }
+            ARSubsystemManager.SetState(granted ? ARSystemState.SessionTracking : ARSystemState.Ready);
         }
 
         void OnDisable()

@@ -34,7 +34,7 @@ namespace Game.Tests
             Assert.Equal(Screen.width, s.Get<RawImage>("ScreenshotImage").texture.width);
 
             s.Do("click SaveToGalleryButton", "click ShareButton");
-            Assert.True(s.Logged("permission android.permission.WRITE_EXTERNAL_STORAGE: granted"));
+            Assert.Equal(2, EngineHost.Log.Count(l => l.Contains("permission android.permission.WRITE_EXTERNAL_STORAGE: granted")));
             Assert.True(s.Logged("toast: Image saved successfully."));
             Assert.Equal(File.ReadAllBytes(shared), File.ReadAllBytes(Directory.GetFiles(Path.Combine(s.DataPath, "Gallery", "Screenshots")).Single()));
             Assert.True(s.Logged("share: " + s.DataPath + "/SharedImage.png"));

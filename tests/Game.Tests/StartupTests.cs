@@ -81,7 +81,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HowToExitAsksForTheCameraThenMainActivates()
+        public void HowToExitAsksForTheCameraOnceThenMainActivates()
         {
             using Session s = new Session(start: false);
             s.Do("scene HowTo", "wait 0.4");
@@ -94,6 +94,11 @@ namespace Game.Tests
             Assert.Equal("CAMERA PERMISSIONS", s.Get<Text>("PopUpTitle").text);
             Assert.Equal("HowTo", Scene());
             s.Do("click PopUpOkButton");
+            Assert.Equal("Main", Scene());
+            Assert.True(s.Logged("permission android.permission.CAMERA: granted"));
+
+            using Session again = new Session(s.DataPath, start: false);
+            again.Do("scene HowTo", "wait 0.6", "click HowToExitButton", "wait 1");
             Assert.Equal("Main", Scene());
         }
 
