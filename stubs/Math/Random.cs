@@ -5,6 +5,12 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
+        // Seeds the generator: the same seed gives the same numbers.
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
+
         // A float in 0..1, both ends included.
         public static float value => (float)(generator.Next() / (double)(int.MaxValue - 1));
 

@@ -13,7 +13,7 @@ namespace Game.Tests
         static string Text(Session s, string name) { return s.Get<Text>(name).text; }
 
         /// <summary>Main on a fresh data folder; through Startup when analytics are wanted (it persists from there).</summary>
-        static Session Main(bool viaStartup = false)
+        static Session LoadMainOnFreshData(bool viaStartup = false)
         {
             Session s = new Session(start: viaStartup);
             s.Do("scene Main", "wait 0.5");
@@ -26,19 +26,10 @@ namespace Game.Tests
             s.Do("click DefensesButton", "wait 0.6", "click DefenseItemButton[" + k + "]", "wait 0.6");
         }
 
-        static void PlaceAll(Session s, params int[] items)
-        {
-            foreach (int k in items)
-            {
-                Choose(s, k);
-                s.Do("click PlacementConfirmButton", "wait 1.6");
-            }
-        }
-
         [Fact]
         public void FirstLaunchScansTheFloorIntoPreparation()
         {
-            using Session s = Main(viaStartup: true);
+            using Session s = LoadMainOnFreshData(viaStartup: true);
             Assert.Equal("SCAN YOUR FLOOR", Text(s, "PopUpTitle"));
             s.Do("click PopUpOkButton", "wait 1.1", "plane f1 floor 0 0 1.7 2 2", "frame");
             Assert.Contains("<color=#FF7D02>27%</color> SCAN COMPLETE", Text(s, "RoomScanStatusText"));
@@ -56,7 +47,7 @@ namespace Game.Tests
         [Fact]
         public void FloorScanStartsOnlyOnceTheScanPopUpIsAnswered()
         {
-            using Session s = Main(viaStartup: true);
+            using Session s = LoadMainOnFreshData(viaStartup: true);
             s.Do("plane f0 floor 0 0 1.7 4 5", "wait 4");
             Assert.Equal(("SCAN YOUR FLOOR", ""), (Text(s, "PopUpTitle"), Text(s, "RoomScanStatusText")));
             s.Do("click PopUpOkButton", "wait 2.9");
@@ -70,7 +61,7 @@ namespace Game.Tests
         [Fact]
         public void LaterLaunchWelcomesBackFirst()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.Do("scene Main", "wait 0.5");
             Assert.Equal("WELCOME BACK", Text(s, "PopUpTitle"));
             Assert.Equal("NEXT", s.Find("PopUpOkButton").GetComponentInChildren<Text>().text);
@@ -89,8 +80,8 @@ namespace Game.Tests
             GameHistory.SaveGameData();
             s.Do("scene Main", "wait 0.5");
             s.ScanFloor();
-            Choose(s, 1);
-            s.Do("click PlacementConfirmButton", "wait 1.6", "click DefensesButton", "wait 0.6");
+            s.Place(1);
+            s.Do("click DefensesButton", "wait 0.6");
             string[] badges = { "damage_max", "damage_none", "damage_none", null, null, null, "damage_none", "lock" };
             for (int k = 0; k < 8; k++)
             {
@@ -111,7 +102,7 @@ namespace Game.Tests
         [Fact]
         public void TrayScrollsWithSoundAndBackgroundTapClosesIt()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.ScanFloor();
             AudioSource ui = s.Get<AudioSource>("UIAudioManager");
             bool Ticked(string line) { ui.Stop(); s.Do(line); return ui.isPlaying && ui.clip.name == "ui_scrollTray"; }
@@ -128,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void FloorItemMovesTurnsScalesAndIsPlaced()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.ScanFloor();
             Choose(s, 0);
             Transform item = s.Find("Barricade(Clone)").transform;
@@ -149,10 +140,10 @@ namespace Game.Tests
         [Fact]
         public void APlacedItemIsSelectedAgainAndCancelRemovesIt()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.ScanFloor();
-            Choose(s, 4);
-            s.Do("click PlacementConfirmButton", "wait 1.6", "touch 540 960 began", "wait 0.1");
+            s.Place(4);
+            s.Do("touch 540 960 began", "wait 0.1");
             Assert.Equal(GameManager.States.Placement, GameManager.instance.gameState);
             s.Do("click PlacementCancelButton", "wait 1.1");
             Assert.Null(s.Find("LuckyPlant(Clone)"));
@@ -162,7 +153,7 @@ namespace Game.Tests
         [Fact]
         public void AFingerOffTheItemsPlaneLeavesItWhereItIs()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.ScanFloor();
             Choose(s, 0);
             Vector3 start = s.Find("Barricade(Clone)").transform.position;
@@ -174,7 +165,7 @@ namespace Game.Tests
         [Fact]
         public void WallItemIsPlacedOnAScannedWallFacingThePhone()
         {
-            using Session s = Main(viaStartup: true);
+            using Session s = LoadMainOnFreshData(viaStartup: true);
             s.ScanFloor();
             Choose(s, 2);
             Assert.Equal("SCAN A WALL", Text(s, "PopUpTitle"));
@@ -195,7 +186,7 @@ namespace Game.Tests
         [Fact]
         public void WallScanWarnsAfterThirtySecondsAndExitCancels()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.ScanFloor();
             Choose(s, 3);
             s.Do("click PopUpOkButton", "wait 30.1");
@@ -211,9 +202,9 @@ namespace Game.Tests
         [Fact]
         public void TooFewActiveDefensesIsNotSafeEnough()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.ScanFloor();
-            PlaceAll(s, 0, 4);
+            s.Place(0, 4);
             Choose(s, 3);
             s.Do("click PopUpOkButton", "wait 1.1", "plane w1 wall 0 1.2 3 3 2.5", "pose 0 1.4 0 0 0", "touch 540 960 began", "wait 0.6", "click PlacementConfirmButton", "wait 0.6");
             Assert.Equal("NOT SAFE ENOUGH", Text(s, "PopUpTitle"));
@@ -223,9 +214,9 @@ namespace Game.Tests
         [Fact]
         public void CommenceAsksToBeginAndNotYetReturns()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.ScanFloor();
-            PlaceAll(s, 0, 1, 4);
+            s.Place(0, 1, 4);
             Assert.Contains("trigger commenceButtonShow", s.Screen());
             s.Do("click CommenceButton", "frame");
             Assert.Equal("0 PURGES", Text(s, "PurgeCountText"));
@@ -239,7 +230,7 @@ namespace Game.Tests
         [Fact]
         public void ObserverWarnsOneAtATime()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.Do("click PopUpOkButton", "wait 1.1", "light 0.05", "wait 4.1");
             Assert.Equal("CAMERA BLOCKED", Text(s, "PopUpTitle"));
             s.Do("accel 2 0 0", "frame");
@@ -253,7 +244,7 @@ namespace Game.Tests
         [Fact]
         public void TrackingJumpOffersRecalibration()
         {
-            using Session s = Main();
+            using Session s = LoadMainOnFreshData();
             s.Do("click PopUpOkButton", "wait 1.1", "plane f1 floor 0 0 1.7 2 2", "plane f1 floor 0.5 0 1.7 2 2");
             Assert.Null(s.Find("PopUpTitle"));
             s.Do("plane f1 floor 2 0 1.7 2 2");

@@ -61,10 +61,7 @@ namespace Game.Tests
         public void APurgeEndingWhileTheCameraIsOpenForcesItShut()
         {
             using Session s = PreparedViaStartup();
-            foreach (int k in new[] { 0, 1, 4 })
-            {
-                s.Do("click DefensesButton", "wait 0.6", "click DefenseItemButton[" + k + "]", "wait 0.6", "click PlacementConfirmButton", "wait 1.6");
-            }
+            s.Place(0, 1, 4);
             s.Do("click CommenceButton", "wait 0.7", "click BeginPurgeButton", "wait 1", "click CameraButton", "wait 0.5");
             Assert.True(s.Get<HUDPanel>("HUDPanel").cameraActive);
             s.Do("wait 60");

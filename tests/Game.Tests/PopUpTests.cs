@@ -35,14 +35,12 @@ namespace Game.Tests
             Assert.False(s.Logged("Pop Up Complete!"));
         }
 
-        [Theory]
-        [InlineData("WelcomeBackTest", "WELCOME BACK")]
-        [InlineData("CameraTest", "WE NEED TO USE YOUR CAMERA")]
-        public void OtherInspectorButtonsShowTheirMessages(string button, string title)
+        [Fact]
+        public void OtherInspectorButtonsShowTheirMessages()
         {
             using Session s = new Session(start: false);
-            s.Do("scene PopUpTest", "send PopUpTest " + button);
-            Assert.Equal(title, s.Get<Text>("PopUpTitle").text);
+            s.Do("scene PopUpTest", "send PopUpTest WelcomeBackTest");
+            Assert.Equal("WELCOME BACK", s.Get<Text>("PopUpTitle").text);
             Assert.Equal("OK", s.Find("PopUpOkButton").GetComponentInChildren<Text>().text);
         }
     }

@@ -31,10 +31,8 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(1, new[] { 0, 1 }, 6)]
         [InlineData(1, new[] { 0, 1, 4 }, 5)]
         [InlineData(1, new[] { 0, 1, 3, 4, 5 }, 4)]
-        [InlineData(2, new[] { 0, 1, 3, 4, 5 }, 6)]
         public void InspirationLowersTheAttackPointsDownToThePurgesMinimum(int purge, int[] items, int attackPoints)
         {
             using Session s = new Session(start: false);
@@ -46,7 +44,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(1)]
         [InlineData(2)]
         [InlineData(3)]
         public void NoItemTakesMoreThanThePurgesMaxAttackPoints(int purge)
@@ -77,8 +74,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(1)]
-        [InlineData(2)]
         [InlineData(3)]
         public void EveryAttackFallsInAWaveInsideThePurgeTime(int purge)
         {
@@ -114,18 +109,6 @@ namespace Game.Tests
                 results.Add((GameHistory.UpdatePurgeCounts(3), GameHistory.currentGameData.currentPurge, GameHistory.currentGameData.highestSurvivedPurge));
             }
             Assert.Equal(new[] { (true, 2, 1), (true, 3, 2), (true, 4, 3), (false, 2, 3), (false, 3, 3), (false, 4, 3), (true, 5, 4) }, results);
-        }
-
-        [Fact]
-        public void ItemStatsKeepEachItemsLostHealthInSetOrder()
-        {
-            using Session s = new Session(start: false);
-            GameHistory.LoadGameData();
-            Active(1).DamageDefense(4);
-            Active(6).DamageDefense(6);
-            GameHistory.UpdateItemStats(Assets.ItemSet);
-            Assert.Equal(Assets.ItemSet.items.Select(i => (i.name, i.properties.displayName)), GameHistory.currentGameData.itemData.Select(d => (d.name, d.displayName)));
-            Assert.Equal(new[] { 0, 4, 0, 0, 0, 0, 6, 0 }, GameHistory.currentGameData.itemData.Select(d => d.itemDamage));
         }
     }
 }

@@ -61,10 +61,7 @@ namespace Game.Tests
             EngineHost.Start();
             s.ThroughStartupToMain();
             s.ScanFloor();
-            foreach (int k in items)
-            {
-                s.Do("click DefensesButton", "wait 0.6", "click DefenseItemButton[" + k + "]", "wait 0.6", "click PlacementConfirmButton", "wait 1.6");
-            }
+            s.Place(items);
             s.Do("click CommenceButton", "wait 0.7");
             float t0 = Time.time;
             Assert.Equal("clicked BeginPurgeButton", s.Do("click BeginPurgeButton"));
@@ -241,6 +238,7 @@ namespace Game.Tests
         public void TheClockChimesOnlyAtItsTwentyTwoSecondRolls()
         {
             using Session s = new Session(start: false);
+            UnityEngine.Random.InitState(4); // with this seed the clock's rolls at 22, 44 and 66 s give no, yes, yes
             Save(2);
             float t0 = Begin(s, 0, 1, 4, 5);
             DefenseItem clock = s.Get<DefenseItem>("GrandfatherClock(Clone)");
@@ -253,12 +251,8 @@ namespace Game.Tests
                 if (now != null && now != before) chimes.Add((Time.time - t0, now));
             }
             Assert.False(s.Logged("MISSING ACTIVE ANIMATION SOUND"));
-            Assert.Equal(chimes.Count, clock.GetComponentInChildren<Animator>().GetInteger("active"));
-            for (int i = 0; i < chimes.Count; i++)
-            {
-                Assert.Equal("grandfather_clock_chime_" + (i + 1), chimes[i].clip);
-                Assert.Equal(0f, Math.IEEERemainder(chimes[i].time, 22.03f), 0.1f);
-            }
+            Assert.Equal(2, clock.GetComponentInChildren<Animator>().GetInteger("active"));
+            Assert.Equal(new[] { (44f, "grandfather_clock_chime_1"), (66f, "grandfather_clock_chime_2") }, chimes.Select(c => ((float)Math.Round(c.time), c.clip)));
         }
 
         [Fact]

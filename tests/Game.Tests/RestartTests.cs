@@ -45,7 +45,7 @@ namespace Game.Tests
         public void ProgressAndDamageOutliveThePlayerAndAnotherItemSetsDamageIsDropped()
         {
             string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-            string place = string.Concat(new[] { 0, 1, 4 }.Select(k => "click DefensesButton\nwait 0.6\nclick DefenseItemButton[" + k + "]\nwait 0.6\nclick PlacementConfirmButton\nwait 1.6\n"));
+            string place = string.Concat(new[] { 0, 1, 4 }.SelectMany(Session.PlaceCommands).Select(line => line + "\n"));
             string first = Player(data, ToMain + ScanFloor + place + "click CommenceButton\nwait 0.7\nclick BeginPurgeButton\nwait 61\nshow\n");
             Assert.Contains("> SurvivedPurgeCountText: \"1 PURGE\"", first);
             int[] damage = new[] { "Barricade", "Guard Dog" }.Select(n => int.Parse(Regex.Match(first, "\\] " + n + ":\\s+\\[[^]]*\\] damage: (\\d+)").Groups[1].Value)).ToArray();

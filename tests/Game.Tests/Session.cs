@@ -62,6 +62,17 @@ namespace Game.Tests
             Do("click PopUpOkButton", "wait 1.1", "plane f1 floor 0 0 1.7 4 4", "wait 3.5");
         }
 
+        /// <summary>Opens the tray, chooses its K-th item (set order) and confirms it where the phone looks.</summary>
+        public static string[] PlaceCommands(int k)
+        {
+            return new[] { "click DefensesButton", "wait 0.6", "click DefenseItemButton[" + k + "]", "wait 0.6", "click PlacementConfirmButton", "wait 1.6" };
+        }
+
+        public void Place(params int[] items)
+        {
+            foreach (int k in items) Do(PlaceCommands(k));
+        }
+
         public bool Logged(string text) { return EngineHost.Log.Any(l => l.Contains(text)); }
         public string Screen() { return Commands.Show(); }
         public GameObject Find(string name) { return Commands.Find(name); }

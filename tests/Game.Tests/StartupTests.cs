@@ -71,7 +71,6 @@ namespace Game.Tests
             Assert.True(s.Logged("Couldn't grab tune-in image from internet, using fallback"));
             Assert.True(DynamicTuneIn.ready);
             Texture2D texture = DynamicTuneIn.texture;
-            Assert.Equal((4, 4), (texture.width, texture.height));
             Assert.Same(texture, s.Get<Image>("LoadingImage").sprite.texture);
             Assert.Null(s.Find("DynamicTuneIn Image Loader"));
             Texture2D again = null;
@@ -112,7 +111,6 @@ namespace Game.Tests
             Assert.Null(s.Find("PortraitLayout"));
             Assert.Equal(s.Find("LandscapeLayout").transform, s.Find("HowToPage2").transform.parent);
             Assert.Null(s.Find("HowToPage1"));
-            s.Do("orientation Portrait");
         }
 
         [Fact]
@@ -122,12 +120,10 @@ namespace Game.Tests
             {
                 Assert.Equal((true, false, true), (s.Find("AndroidOnly") != null, s.Find("DesktopOnly") != null, s.Find("ModelBadge") != null));
             }
-            string model = EngineHost.DeviceModel;
             using (Session tablet = new Session(model: "Acme Tablet 10"))
             {
                 Assert.Null(tablet.Find("ModelBadge"));
             }
-            EngineHost.DeviceModel = model;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Game.Tests
             Assert.Equal(names.Length, times.Length);
             Assert.Equal(names.Length, deathblows.Length);
             Assert.All(names, n => Assert.Contains(n, new[] { "Barricade", "Alarm Bell" }));
-            Assert.All(times, t => Assert.InRange(t, 0, 90));
+            Assert.All(times, t => Assert.InRange(t, 1, 90));
             Assert.Equal(new[] { System.Array.LastIndexOf(names, "Alarm Bell") },
                 Enumerable.Range(0, deathblows.Length).Where(i => deathblows[i] == "X"));
         }
