@@ -38,7 +38,7 @@ namespace Player
                     return "waited " + a[1] + " s";
                 case "frame":
                     EngineHost.Frames(a.Length > 1 ? int.Parse(a[1]) : 1);
-                    return "";
+                    return "ran " + (a.Length > 1 ? a[1] + " frames" : "1 frame");
                 case "click":
                     return Click(a[1]);
                 case "send":
@@ -165,7 +165,7 @@ namespace Player
             return "orientation " + o;
         }
 
-        /// <summary>The screen as text: what each active object shows or plays.</summary>
+        /// <summary>What each active object shows or plays (panels that only their animator hides included).</summary>
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
