@@ -24,13 +24,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Vertical field of view in degrees.</summary>
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
         /// <summary>
         /// The ray from the near plane through a screen pixel (0,0 bottom left), along the camera's
         /// forward axis with its vertical field of view over Screen.width x Screen.height.

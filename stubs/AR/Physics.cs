@@ -84,7 +84,6 @@ namespace UnityEngine
         public Collider collider { get; }
         public Vector3 point { get; }
         public float distance { get; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public static class Physics

@@ -18,14 +18,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
@@ -56,10 +48,6 @@ namespace UnityEngine
         }
 
         public static void Stop(Coroutine c) { if (c != null) c.done = true; }
-        public static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in running.Where(c => c.owner == owner && c.routine == routine)) c.done = true;
-        }
         public static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in running.Where(c => ReferenceEquals(c.owner, owner))) c.done = true;

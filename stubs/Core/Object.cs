@@ -27,7 +27,6 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Serializer.Instantiate(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Serializer.Instantiate(original, parent); }
@@ -76,7 +75,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return transformValue; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy
         {
@@ -181,7 +179,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
         public void SendMessage(string methodName, object value)
         {
             bool found = false;
@@ -212,12 +209,9 @@ namespace UnityEngine
         }
         internal void SetNameOnly(string value) { base.name = value; }
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObjectValue.SendMessage(methodName, value); }
         internal virtual bool IsEnabled { get { return true; } }
     }
 
@@ -245,7 +239,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
     }
 
     public class ScriptableObject : Object

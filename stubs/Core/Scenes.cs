@@ -10,7 +10,6 @@ namespace UnityEngine
         internal int sceneIndex;
         public bool allowSceneActivation = true;
         public bool isDone { get; private set; }
-        public float progress { get { return isDone ? 1f : 0.9f; } }
         protected void SetDone() { isDone = true; }
         internal void Finish() { isDone = true; }
     }

@@ -30,7 +30,6 @@ namespace UnityEngine
 
         [SerializeField] RuntimeAnimatorController m_Controller;
         readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-        readonly HashSet<string> setTriggers = new HashSet<string>();
         readonly List<string> recent = new List<string>();
 
         public RuntimeAnimatorController runtimeAnimatorController
@@ -45,21 +44,13 @@ namespace UnityEngine
             get { return recent; }
         }
 
-        /// <summary>For the host: triggers set and not yet reset.</summary>
-        public IReadOnlyCollection<string> triggers
-        {
-            get { return setTriggers; }
-        }
-
         public void SetTrigger(string name)
         {
-            setTriggers.Add(name);
             Remember("trigger " + name);
         }
 
         public void ResetTrigger(string name)
         {
-            setTriggers.Remove(name);
         }
 
         public void SetInteger(string name, int value)
@@ -93,7 +84,6 @@ namespace UnityEngine
         void OnDisable()
         {
             integers.Clear();
-            setTriggers.Clear();
         }
     }
 }

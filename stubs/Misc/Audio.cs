@@ -88,20 +88,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Playback position in seconds of the clip.</summary>
-        public float time
-        {
-            get
-            {
-                if (!isPlaying)
-                {
-                    return 0f;
-                }
-                float elapsed = Time.time - startTime;
-                return m_Clip.length > 0f ? elapsed % m_Clip.length : 0f;
-            }
-        }
-
         /// <summary>Starts the clip from its beginning; a source without a clip, disabled or on an inactive object does not play.</summary>
         public void Play()
         {

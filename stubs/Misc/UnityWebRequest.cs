@@ -9,11 +9,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public byte[] data { get; internal set; }
-
-        public string text
-        {
-            get { return data == null ? "" : System.Text.Encoding.UTF8.GetString(data); }
-        }
     }
 
     /// <summary>Already done when SendWebRequest returns it.</summary>

@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
         protected virtual void Start() { }
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
-        protected virtual void OnValidate() { }
         /// <summary>Sent when the object's rectangle changes size (the host sends it when the phone turns).</summary>
         protected virtual void OnRectTransformDimensionsChange() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
@@ -30,19 +29,12 @@ namespace UnityEngine.EventSystems
         protected override void OnEnable() { systems.Remove(this); systems.Add(this); }
         protected override void OnDisable() { systems.Remove(this); }
 
-        public bool IsPointerOverGameObject() { return false; }
         public bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 
     public class PointerEventData
     {
-        readonly EventSystem m_EventSystem;
-
-        public PointerEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
     public interface IEventSystemHandler { }

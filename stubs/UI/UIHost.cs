@@ -26,7 +26,7 @@ namespace UnityEngine.UI
             bool handled = Array.Exists(go.GetComponents<IPointerDownHandler>(), h => !(h is Behaviour b) || b.isActiveAndEnabled);
             if (handled && target)
             {
-                PointerEventData down = Pointer(ScreenCentre(), Vector2.zero);
+                PointerEventData down = Pointer();
                 Send<IPointerDownHandler>(go, h => h.OnPointerDown(down));
                 return "pointer down on " + go.name;
             }
@@ -42,22 +42,17 @@ namespace UnityEngine.UI
         {
             ScrollRect scroll = go == null ? null : go.GetComponent<ScrollRect>();
             if (scroll == null || !scroll.isActiveAndEnabled) return "no scroll view";
-            Vector2 start = ScreenCentre();
-            Vector3 before = scroll.content != null ? scroll.content.position : Vector3.zero;
-            Send<IBeginDragHandler>(go, h => h.OnBeginDrag(Pointer(start, Vector2.zero)));
+            Send<IBeginDragHandler>(go, h => h.OnBeginDrag(Pointer()));
             scroll.verticalNormalizedPosition = verticalNormalized;
-            Vector3 moved = (scroll.content != null ? scroll.content.position : Vector3.zero) - before;
-            PointerEventData drag = Pointer(start + new Vector2(moved.x, moved.y), new Vector2(moved.x, moved.y));
+            PointerEventData drag = Pointer();
             Send<IDragHandler>(go, h => h.OnDrag(drag));
             Send<IEndDragHandler>(go, h => h.OnEndDrag(drag));
             return "scrolled " + go.name + " to " + scroll.verticalNormalizedPosition.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        static Vector2 ScreenCentre() { return new Vector2(Screen.width / 2f, Screen.height / 2f); }
-
-        static PointerEventData Pointer(Vector2 position, Vector2 delta)
+        static PointerEventData Pointer()
         {
-            return new PointerEventData(EventSystem.current) { position = position, pressPosition = position - delta, delta = delta };
+            return new PointerEventData(EventSystem.current);
         }
 
         static void Send<T>(GameObject go, Action<T> call) where T : class
