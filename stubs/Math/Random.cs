@@ -5,7 +5,7 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
-        // Seeds the generator: the same seed gives the same numbers.
+        // Seeds the generator so that the following numbers repeat.
         public static void InitState(int seed)
         {
             generator = new System.Random(seed);

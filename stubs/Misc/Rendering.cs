@@ -53,7 +53,6 @@ namespace UnityEngine
         {
             textureScales[name] = value;
         }
-
     }
 
     public class Renderer : Component
