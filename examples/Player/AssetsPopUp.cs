@@ -18,6 +18,8 @@ namespace Player
             }
             Set("backdrop", Player.Build.Picture("PopUpBackdrop", prefab.transform));
             Image panel = Player.Build.Picture("PopUpPanel", prefab.transform);
+            // The pop-up's art uses a cutoff shader: the game fades it through this material's _Cutoff.
+            panel.material = new Material("pop_up");
             Set("popUp", panel);
             Set("title", Player.Build.Label("PopUpTitle", panel.transform));
             Set("body", Player.Build.Label("PopUpBody", panel.transform));
