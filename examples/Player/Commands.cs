@@ -150,7 +150,12 @@ namespace Player
             }
             bool tracked = ARHost.ReportPlane(a[1], a[2] == "wall", new Vector3(F(a[3]), F(a[4]), F(a[5])), F(a[6]), F(a[7])) != null;
             EngineHost.Frame();
-            return tracked ? "plane " + a[1] + " " + a[2] + " reported" : "no AR plane detection in this scene";
+            if (tracked)
+            {
+                return "plane " + a[1] + " " + a[2] + " reported";
+            }
+            ARSystemState state = ARSubsystemManager.systemState;
+            return state == ARSystemState.SessionTracking ? "no AR plane detection in this scene" : "nothing detected: AR is " + state + ", not tracking";
         }
 
         static string Orientation(string name)

@@ -40,7 +40,7 @@ namespace UnityEngine.XR.ARFoundation
         public static event Action<ARCameraFrameEventArgs> cameraFrameReceived;
         public static event Action<ARSystemStateChangedEventArgs> systemStateChanged;
 
-        internal static ARSystemState systemState { get; private set; }
+        public static ARSystemState systemState { get; private set; }
 
         internal static void RaiseCameraFrame(float? brightness)
         {

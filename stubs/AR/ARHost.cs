@@ -27,12 +27,13 @@ namespace UnityEngine.XR.ARFoundation
         /// Floor: horizontal at center.y, centred on center.x,z, width along X and height along Z.
         /// Wall: vertical, centred on center, its normal pointing horizontally toward the start
         /// position; its pose's X axis points up the wall and Z along it, so Size is (height, width).
-        /// Returns the plane, or null when no enabled ARPlaneManager is there to detect it.
+        /// Returns the plane, or null when no enabled ARPlaneManager is there to detect it or the
+        /// session is not tracking (as without the camera permission).
         /// </summary>
         public static ARPlane ReportPlane(string id, bool vertical, Vector3 center, float width, float height)
         {
             ARPlaneManager manager = Object.FindObjectOfType<ARPlaneManager>();
-            if (manager == null || !manager.enabled)
+            if (manager == null || !manager.enabled || ARSubsystemManager.systemState != ARSystemState.SessionTracking)
             {
                 return null;
             }
