@@ -98,7 +98,7 @@ namespace Player
                     AndroidPermissionsManager.AllowRequests = a[1] == "allow";
                     return "permission requests will be " + (AndroidPermissionsManager.AllowRequests ? "allowed" : "denied");
                 case "scene":
-                    UnityEngine.SceneManagement.SceneManager.LoadScene(a[1]);
+                    EngineHost.OpenScene(a[1]);
                     EngineHost.Frame();
                     return "loaded " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
                 case "show":

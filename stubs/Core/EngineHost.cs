@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -45,6 +46,12 @@ namespace UnityEngine
         }
 
         public static void RegisterScene(string name, Action build) { scenes.Add((name, build)); }
+        /// <summary>The host opens a scene at the end of this frame, dropping the loads the old one left queued.</summary>
+        public static void OpenScene(string name)
+        {
+            pendingLoads.Clear();
+            SceneManager.LoadScene(name);
+        }
         public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
 
         /// <summary>Builds prefabs and assets: objects made inside never wake and are in no scene.</summary>
@@ -109,8 +116,8 @@ namespace UnityEngine
             foreach (Component c in Snapshot()) if (c.started && Runs(c)) CallMessage(c, "LateUpdate");
             Coroutines.Step(true);
             DestroyDue();
-            AsyncOperation load = pendingLoads.FirstOrDefault(op => op.allowSceneActivation);
-            if (load != null)
+            AsyncOperation load = pendingLoads.FirstOrDefault();
+            if (load != null && load.allowSceneActivation)
             {
                 pendingLoads.Remove(load);
                 LoadNow(load.sceneIndex);
@@ -330,6 +337,31 @@ namespace UnityEngine
                 Report(e.InnerException);
                 return null;
             }
+        }
+
+        internal static bool constructing;
+
+        /// <summary>
+        /// Runs a new component's constructor and field initializers, as the engine does: what they
+        /// throw is reported and the component is made all the same.
+        /// </summary>
+        internal static Component Construct(Type type)
+        {
+            Component c = (Component)RuntimeHelpers.GetUninitializedObject(type);
+            constructing = true;
+            try
+            {
+                type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(c, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                Report(e.InnerException);
+            }
+            finally
+            {
+                constructing = false;
+            }
+            return c;
         }
 
         internal static void Report(Exception e)

@@ -146,7 +146,7 @@ namespace UnityEngine
                     if (needed != null && GetComponent(needed) == null) AddComponent(needed);
                 }
             }
-            Component c = (Component)Activator.CreateInstance(type, true);
+            Component c = EngineHost.Construct(type);
             Attach(c);
             Serializer.ApplyDefaults(c);
             if (!isAsset) EngineHost.Register(c, !building);

@@ -55,9 +55,16 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width = 1080;
-        public static int height = 1920;
+        static int widthValue = 1080, heightValue = 1920;
+        public static int width { get { NotInConstructor("get_width"); return widthValue; } set { widthValue = value; } }
+        public static int height { get { NotInConstructor("get_height"); return heightValue; } set { heightValue = value; } }
         public static int sleepTimeout = SleepTimeout.SystemSetting;
+
+        /// <summary>As in Unity, a component's constructor and field initializers may not ask for the screen.</summary>
+        static void NotInConstructor(string name)
+        {
+            if (EngineHost.constructing) throw new InvalidOperationException(name + " is not allowed to be called from a MonoBehaviour constructor (or instance field initializer), call it in Awake or Start instead.");
+        }
     }
 
     public static class SystemInfo

@@ -1,5 +1,6 @@
 // Stand-in for the engine's scene manager, asynchronous loads and Resources (engine; not rebuilt
-// here): scenes are the ones the host registered, loaded at the end of a frame as Unity does.
+// here): scenes are the ones the host registered, loaded at the end of a frame as Unity does. Loads
+// queue in order, and one held with allowSceneActivation false stalls those behind it.
 using System.IO;
 using UnityEngine.SceneManagement;
 
@@ -50,7 +51,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) { LoadScene(EngineHost.SceneIndex(sceneName)); }
         public static void LoadScene(int sceneBuildIndex)
         {
-            EngineHost.pendingLoads.Insert(0, new AsyncOperation { sceneIndex = sceneBuildIndex });
+            EngineHost.pendingLoads.Add(new AsyncOperation { sceneIndex = sceneBuildIndex });
         }
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

@@ -120,7 +120,7 @@ namespace UnityEngine
             foreach (Component c in source.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
+                Component cc = EngineHost.Construct(c.GetType());
                 copy.Attach(cc);
                 if (c is Behaviour b) ((Behaviour)cc).enabled = b.enabled;
                 if (!copy.isAsset) EngineHost.Register(cc, false);
