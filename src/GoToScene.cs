@@ -1,6 +1,6 @@
 /*
  * Preloads a configured scene on start with activation held back, so a later parameterless
- * GoToSceneByName call switches to it at once, while passing a name loads that scene directly.
+ * GoToSceneByName call switches to it at once, while passing a name loads that scene after it.
  */
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,6 +35,8 @@ public class GoToScene : MonoBehaviour
         }
         else
         {
+            // A held preload stalls every load queued behind it, so it is let through first.
+            if (asyncSceneLoad != null) asyncSceneLoad.allowSceneActivation = true;
             SceneManager.LoadScene(sceneName);
         }
     }

@@ -3,6 +3,7 @@
  * calls SetPref (Script mode). The value string is parsed to the chosen type, so a Float or Int
  * value that is not a number makes the parse throw before anything is stored.
  */
+using System.Globalization;
 using UnityEngine;
 
 // COMPONENT SCRIPT: Can be added to GameObject
@@ -32,7 +33,7 @@ public class SetPlayerPref : MonoBehaviour
 		switch (playerPrefType)
 		{
 			case PlayerPrefType.Float:
-				PlayerPrefs.SetFloat(playerPrefKey, float.Parse(playerPrefValue));
+				PlayerPrefs.SetFloat(playerPrefKey, float.Parse(playerPrefValue, CultureInfo.InvariantCulture));
 				break;
 
 			case PlayerPrefType.Int:

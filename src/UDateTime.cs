@@ -5,6 +5,7 @@
  */
 using UnityEngine;
 using System;
+using System.Globalization;
 
 // HOW TO USE:
 // This script is serializable, so to use it, create a public or [SerializeField] private to this class.
@@ -36,11 +37,11 @@ public class UDateTime : ISerializationCallbackReceiver
 
 	public void OnAfterDeserialize()
 	{
-		DateTime.TryParse(_dateTime, out dateTime);
+		DateTime.TryParse(_dateTime, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out dateTime);
 	}
 
 	public void OnBeforeSerialize()
 	{
-		_dateTime = dateTime.ToString();
+		_dateTime = dateTime.ToString("o", CultureInfo.InvariantCulture);
 	}
 }

@@ -42,7 +42,7 @@ namespace FenroRio
 		private static Action<string> ci;
 
 		/// <summary>
-		/// Writes pictureData to the path whose ASCII bytes are held in picturePath, away from the
+		/// Writes pictureData to the path whose UTF-8 bytes are held in picturePath, away from the
 		/// main thread.
 		/// </summary>
 		public struct ScreenshotJob : IJob
@@ -51,7 +51,7 @@ namespace FenroRio
         	public NativeArray<byte> pictureData; // The target buffer for pictureData
 			public void Execute()
 			{
-            	var s_path = System.Text.Encoding.ASCII.GetString(picturePath.ToArray());
+            	var s_path = System.Text.Encoding.UTF8.GetString(picturePath.ToArray());
 				File.WriteAllBytes(s_path, pictureData.ToArray());
 			}
 		}
@@ -74,6 +74,7 @@ namespace FenroRio
 		{
 			// Shares the PNG file written by ScreenshotJob, not the in-memory pictureData.
 			new NativeShare().AddFile(sharedImagePath)
+			.SetText(message)
 			.Share();
 		}
 
@@ -121,19 +122,27 @@ namespace FenroRio
 			// the RawImage can show them.
 			screenImage.ReadPixels(regionToRead, 0, 0, false);
 			screenImage.Apply();
+			// The previous capture's texture is released so captures don't pile up in memory.
+			if (pictureTexture != null) Destroy(pictureTexture);
 			pictureTexture = screenImage;
 
 			// Create a png
 			pictureData = screenImage.EncodeToPNG();
 
+			// A job from an earlier capture that no LateUpdate has finished yet is finished here.
+			screenshotJobHandle.Complete();
+			if (screenshotJob.pictureData.IsCreated) screenshotJob.pictureData.Dispose();
+			if (screenshotJob.picturePath.IsCreated) screenshotJob.picturePath.Dispose();
+
 			screenshotJob = new ScreenshotJob();
 
-			screenshotJob.pictureData = new NativeArray<byte>(pictureData, Allocator.Temp);
+			// A scheduled job can't use Temp buffers; TempJob ones live until LateUpdate disposes them.
+			screenshotJob.pictureData = new NativeArray<byte>(pictureData, Allocator.TempJob);
 
-			// ASCII encoding gives one byte per character, so the string length equals the byte
+			// UTF-8 can take several bytes for one character, so the buffer is sized by the byte
 			// count, and CopyFrom needs the two lengths to match exactly.
-			screenshotJob.picturePath = new NativeArray<byte>(sharedImagePath.Length, Allocator.Temp);
-			screenshotJob.picturePath.CopyFrom(System.Text.Encoding.ASCII.GetBytes(sharedImagePath));
+			screenshotJob.picturePath = new NativeArray<byte>(System.Text.Encoding.UTF8.GetByteCount(sharedImagePath), Allocator.TempJob);
+			screenshotJob.picturePath.CopyFrom(System.Text.Encoding.UTF8.GetBytes(sharedImagePath));
 
 			// Schedule the job
 			screenshotJobHandle = screenshotJob.Schedule();

@@ -1,5 +1,6 @@
 // Jobs 24, 25, 28, 29, 31 and 32: the studio components where the scenes hold them (26, 27: StartupTests).
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using FenroRio;
@@ -59,8 +60,22 @@ namespace Game.Tests
             Assert.Equal("TUNE IN TONIGHT", PlayerPrefs.GetString("LoadingText"));
             s.Do("click BackButton");
             Assert.Equal("Startup", SceneManager.GetActiveScene().name);
-            s.Do("scene TuneInGraphicTest", "frame", "send TuneInGraphicTestCanvas GoToSceneByName HowTo");
+            s.Do("scene TuneInGraphicTest", "frame", "send TuneInGraphicTestCanvas GoToSceneByName HowTo", "frame");
             Assert.Equal("HowTo", SceneManager.GetActiveScene().name);
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                SetPlayerPref volume = new GameObject("Volume").AddComponent<SetPlayerPref>();
+                (volume.playerPrefKey, volume.playerPrefValue, volume.setPrefMode) = ("Volume", "0.5", SetPlayerPref.SetPrefMode.Script);
+                volume.SetPref();
+                Assert.Contains("Volume\t0.5", System.IO.File.ReadAllLines(System.IO.Path.Combine(s.DataPath, "playerprefs.txt")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -93,12 +108,12 @@ namespace Game.Tests
         public void UDateTimeKeepsItsDateThroughInstantiate()
         {
             using Session s = new Session(start: false);
-            DateTime date = new DateTime(2018, 9, 5, 21, 30, 15);
+            DateTime date = new DateTime(2018, 9, 5, 21, 30, 15, 250, DateTimeKind.Utc);
             DateHolder holder = new GameObject("DateHolder").AddComponent<DateHolder>();
             holder.when = date;
             DateHolder copy = Object.Instantiate(holder);
             Assert.NotSame(holder.when, copy.when);
-            Assert.Equal(date, (DateTime)copy.when);
+            Assert.Equal((date, DateTimeKind.Utc), ((DateTime)copy.when, ((DateTime)copy.when).Kind));
         }
 
         [Fact]
