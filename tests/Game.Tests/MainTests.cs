@@ -97,6 +97,7 @@ namespace Game.Tests
             s.Do("click PopUpOkButton", "wait 0.1");
             Assert.Null(s.Find("GuardDog(Clone)"));
             Assert.Equal("0/4 OBJECTS PLACED", Text(s, "PlacementStatusText"));
+            Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]
@@ -135,6 +136,16 @@ namespace Game.Tests
             s.Do("click PlacementConfirmButton", "wait 1.6");
             Assert.Equal("1/3 OBJECTS PLACED", Text(s, "PlacementStatusText"));
             Assert.Equal(0.25f, s.Get<DefenseItemPanel>("DefenseItemPanel(Clone)").itemIcon.color.a, 3);
+        }
+
+        [Fact]
+        public void FloorItemChosenFacingAWallLandsOnTheFloorInFrontOfThePhone()
+        {
+            using Session s = LoadMainOnFreshData();
+            s.ScanFloor();
+            s.Do("plane w1 wall 2 1 3 4 3", "pose 2 1.4 0 0 0");
+            Choose(s, 0);
+            Assert.True((s.Find("Barricade(Clone)").transform.position - new Vector3(2, 0, 1)).magnitude < 0.001f);
         }
 
         [Fact]

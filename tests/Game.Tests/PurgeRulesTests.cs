@@ -73,6 +73,18 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void WhenNoItemReachesAnAttackOnlyTheShortfallIsAddedForOne()
+        {
+            using Session s = new Session(start: false);
+            (Active(0).damageRate, Active(1).damageRate, Active(1).naturalDefensePoints) = (5, 5, 10);
+            for (int run = 0; run < Runs; run++)
+            {
+                PurgeEvent attack = Assert.Single(Calculate(1, new[] { 0, 1, 3 }));
+                Assert.Equal(5, Damage(Assets.ItemSet.items.IndexOf(attack.itemAffected)));
+            }
+        }
+
         [Theory]
         [InlineData(3)]
         public void EveryAttackFallsInAWaveInsideThePurgeTime(int purge)

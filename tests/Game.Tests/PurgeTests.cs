@@ -141,6 +141,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASoundAskedForWhileTheLastFadesOutPlaysWhenTheFadeEnds()
+        {
+            using Session s = new Session(start: false);
+            s.Do("scene Main", "frame");
+            HumanSounds human = s.Get<HumanSounds>("HumanSounds");
+            human.PlayHeavyBreathing(3f);
+            s.Do("wait 0.5");
+            human.StopSounds();
+            s.Do("wait 0.5");
+            human.PlayHeavyBreathing(1f);
+            s.Do("wait 1.2");
+            Assert.Equal(("human_heavy_breathing", 1f), (Playing(s, "HumanSounds"), s.Get<AudioSource>("HumanSounds").volume));
+            s.Do("wait 1.2");
+            human.PlayHeartBeat(5.1f);
+            s.Do("wait 1.5");
+            Assert.Equal(("human_heartbeat", 1f), (Playing(s, "HumanSounds"), s.Get<AudioSource>("HumanSounds").volume));
+        }
+
+        [Fact]
         public void SurvivingSavesProgressAndNextPurgeShowsTheUnlockedClockInTheTray()
         {
             using Session s = new Session(start: false);

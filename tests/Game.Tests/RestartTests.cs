@@ -12,7 +12,7 @@ namespace Game.Tests
     public class RestartTests
     {
         const string ToMain = "wait 0.1\nclick PopUpOkButton\nwait 0.5\nclick ContinueButton\nwait 1.4\nclick HowToExitButton\nwait 0.3\nclick PopUpOkButton\nwait 0.5\n";
-        const string BackToMain = "wait 0.6\nclick ContinueButton\nwait 1.4\nclick HowToExitButton\nwait 0.8\nclick PopUpOkButton\nwait 0.1\n";
+        const string BackToMain = "wait 0.6\nclick ContinueButton\nwait 1.4\nclick PopUpOkButton\nwait 0.1\n";
         const string ScanFloor = "click PopUpOkButton\nwait 1.1\nplane f1 floor 0 0 1.7 4 4\nwait 3.5\n";
 
         /// <summary>Runs the built Player as its own process on the data folder; returns what it printed.</summary>

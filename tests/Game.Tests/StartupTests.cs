@@ -64,6 +64,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LaterLaunchAfterTheHowToGoesToMainAskingForTheCameraFirst()
+        {
+            Session first = new Session();
+            first.Do("wait 0.1", "click PopUpOkButton", "wait 0.5", "click ContinueButton", "wait 1.4", "click HowToExitButton", "wait 0.3");
+            using Session s = new Session(first.DataPath);
+            s.Do("wait 0.1", "click ContinueButton", "wait 0.1");
+            Assert.Equal("CAMERA PERMISSIONS", s.Get<Text>("PopUpTitle").text);
+            s.Do("click PopUpOkButton", "wait 0.8");
+            Assert.Equal("Main", Scene());
+        }
+
+        [Fact]
         public void TuneInFallsBackToTheBundledImageAndCachesIt()
         {
             using Session s = new Session();

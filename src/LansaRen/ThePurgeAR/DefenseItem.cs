@@ -182,7 +182,7 @@ namespace LansaRen.ThePurgeAR
                     ARRaycastHit hit = touchPlaneHits.Find(x => x.trackableId == plane.boundedPlane.Id);
                     try
                     {
-                        successfulPlacement = true;
+                        successfulPlacement = hit.trackableId == plane.boundedPlane.Id;
                         transform.localPosition = hit.pose.position + properties.placementOffset;
                         transform.localRotation = Quaternion.Euler(0, plane.boundedPlane.Pose.rotation.eulerAngles.y - 90, 0);
                     }
@@ -205,7 +205,7 @@ namespace LansaRen.ThePurgeAR
                     // No matching plane. Object will just be placed forward of user.
                     else
                     {
-                        transform.position = new Vector3(Camera.main.transform.forward.x, GameManager.SessionOrigin.transform.position.y + plane.boundedPlane.Center.y, Camera.main.transform.forward.z);
+                        transform.position = new Vector3(Camera.main.transform.position.x + Camera.main.transform.forward.x, GameManager.SessionOrigin.transform.position.y + plane.boundedPlane.Center.y, Camera.main.transform.position.z + Camera.main.transform.forward.z);
                     }
                     transform.localRotation = Quaternion.Euler(0, plane.boundedPlane.Pose.rotation.eulerAngles.y - 90, 0);
                 }

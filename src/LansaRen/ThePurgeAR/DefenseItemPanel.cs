@@ -30,12 +30,12 @@ namespace LansaRen.ThePurgeAR
         private float fadeAlpha;
 
         // Make items in VerticalLayoutGroup slide away from center horizontally as they are placed vertically
-        float offsetAmount = Screen.width * 0.035f;
+        float offsetAmount;
         
 
         void Awake()
         {
-            
+            offsetAmount = Screen.width * 0.035f;
         }
 
         void Start()

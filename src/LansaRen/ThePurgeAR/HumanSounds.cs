@@ -43,7 +43,7 @@ namespace LansaRen.ThePurgeAR
             {
                 FadeOut();
             }
-            else
+            else if (!fading)
             {
                 PlayClip();
             }
@@ -63,7 +63,7 @@ namespace LansaRen.ThePurgeAR
             {
                 FadeOut();
             }
-            else
+            else if (!fading)
             {
                 PlayClip();
             }

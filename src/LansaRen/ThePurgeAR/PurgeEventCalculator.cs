@@ -171,7 +171,7 @@ namespace LansaRen.ThePurgeAR
                     {
                         ActiveDefenseProperties properties = (ActiveDefenseProperties)result.item.properties;
                         int remainder = properties.CurrentHealth() % properties.damageRate;
-                        float dmgRatio = (result.damage + remainder) / properties.damageRate;
+                        float dmgRatio = (result.damage + remainder) / (float)properties.damageRate;
                         ratios.Add(dmgRatio);
                         if (dmgRatio > highestRatio)
                         {
@@ -279,7 +279,7 @@ namespace LansaRen.ThePurgeAR
                 {
                     if (assignedEvents < attacksRemaining)
                     {
-                        int range = Mathf.RoundToInt((2 * ((i + 1) / numWaves)));
+                        int range = Mathf.RoundToInt((2 * ((i + 1) / (float)numWaves)));
                         int addedEvents = (int)Mathf.Clamp01((Random.Range(0, range)));
 
                         eventsPerWave[i] += addedEvents;

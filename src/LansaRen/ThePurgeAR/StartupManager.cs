@@ -204,7 +204,6 @@ namespace LansaRen.ThePurgeAR
             // GetInt returns 0 when HowTo is absent, which reads as not skipping.
             int x = PlayerPrefs.GetInt("HowTo");
             skipHowTo = x == 0 ? false : true;
-            skipHowTo = false;
 
             if (PlayerPrefs.HasKey("LoadingText"))
             {
