@@ -30,5 +30,13 @@ namespace UnityEngine
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        /// <summary>The shortest turn from current to target in degrees, -180 to 180.</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = (target - current) % 360f;
+            if (delta > 180f) delta -= 360f;
+            if (delta <= -180f) delta += 360f;
+            return delta;
+        }
     }
 }

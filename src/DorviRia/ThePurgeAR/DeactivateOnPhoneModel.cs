@@ -11,7 +11,7 @@ namespace DorviRia.ThePurgeAR
 
             if (phoneModel != string.Empty)
             {
-                if (SystemInfo.deviceModel.ToLower().Contains(phoneModel))
+                if (SystemInfo.deviceModel.ToLower().Contains(phoneModel.ToLower()))
                 {
                     gameObject.SetActive(false);
                 }

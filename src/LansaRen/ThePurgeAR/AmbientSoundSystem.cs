@@ -159,6 +159,7 @@ namespace LansaRen.ThePurgeAR
             if (unplayedClips.Count == 0)
                 RefreshUnplayedClips();
             var clip = unplayedClips[UnityEngine.Random.Range(0, unplayedClips.Count)];
+            unplayedClips.Remove(clip);
 
             source.clip = clip.clip;
             source.volume = clip.volume;
@@ -177,10 +178,11 @@ namespace LansaRen.ThePurgeAR
 
 
         /// <summary>
-        /// Appends every clip in the set to the pending list.
+        /// Refills the pending list with every clip in the set.
         /// </summary>
         void RefreshUnplayedClips()
         {
+            unplayedClips.Clear();
             foreach(var clip in clipSet.clipSet)
             {
                 unplayedClips.Add(clip);

@@ -41,9 +41,9 @@ namespace LansaRen.ThePurgeAR
                     FirebaseApp = FirebaseApp.DefaultInstance;
                     FirebaseAvailable = true;
                     EngagementTime = Time.time;
-                    // Every event carries the app version and the local time formatted with the
-                    // "R" (RFC 1123) pattern.
-                    FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventAppOpen, new Parameter("app_version", Application.version), new Parameter("date", DateTime.Now.ToString("R")));
+                    // Every event carries the app version and the UTC time formatted with the
+                    // "R" (RFC 1123) pattern, which labels it GMT.
+                    FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventAppOpen, new Parameter("app_version", Application.version), new Parameter("date", DateTime.UtcNow.ToString("R")));
                 // Set a flag here to indicate whether Firebase is ready to use by your app.
                 } else {
                     UnityEngine.Debug.LogError(System.String.Format(

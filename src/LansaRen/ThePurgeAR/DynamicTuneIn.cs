@@ -46,10 +46,13 @@ namespace LansaRen.ThePurgeAR
             }
 
 
+            // A download already under way hands its texture to this callback too.
+            DynamicTuneIn.OnLoaded += OnLoaded;
+            if (FindObjectOfType<DynamicTuneIn>() != null) return;
+
             GameObject go = new GameObject("DynamicTuneIn Image Loader");
             // Keeps the loader alive if the scene changes mid-download.
             DontDestroyOnLoad(go);
-            DynamicTuneIn.OnLoaded = OnLoaded;
             DynamicTuneIn temp = go.AddComponent<DynamicTuneIn>();
         }
 
@@ -71,8 +74,8 @@ namespace LansaRen.ThePurgeAR
                 {
                     // Placeholder size; LoadImage resizes the texture to the decoded image.
                     Texture2D cTex = new Texture2D(2, 2);
-                    cTex.LoadImage(www.downloadHandler.data);
-                    texture = cTex;
+                    if (cTex.LoadImage(www.downloadHandler.data))
+                        texture = cTex;
                 }
             }
             // Reached after a failed request and also when nothing was stored, so the fallback is
@@ -88,6 +91,7 @@ namespace LansaRen.ThePurgeAR
             // Runs even if both sources failed, in which case the callback receives null.
             if (OnLoaded != null)
                 OnLoaded.Invoke(texture);
+            OnLoaded = null;
 
             Destroy(gameObject);
         }

@@ -65,11 +65,11 @@ namespace LansaRen.ThePurgeAR
             {
                 Quaternion delta = UnityEngine.Input.gyro.attitude * Quaternion.Inverse(lastAttitude);
                 
-                fogImage1offset.x += -delta.eulerAngles.y * 0.01f;
-                fogImage1offset.y += delta.eulerAngles.x * 0.01f;
+                fogImage1offset.x += -Mathf.DeltaAngle(0, delta.eulerAngles.y) * 0.01f;
+                fogImage1offset.y += Mathf.DeltaAngle(0, delta.eulerAngles.x) * 0.01f;
                 
-                fogImage2offset.x += -delta.eulerAngles.y * 0.5f * 0.01f;
-                fogImage2offset.y += delta.eulerAngles.x * 0.5f * 0.01f;
+                fogImage2offset.x += -Mathf.DeltaAngle(0, delta.eulerAngles.y) * 0.5f * 0.01f;
+                fogImage2offset.y += Mathf.DeltaAngle(0, delta.eulerAngles.x) * 0.5f * 0.01f;
 
                 fogImage1uv.x = Time.time * fog1xSpeed + fogImage1offset.x;
                 fogImage1uv.y = Time.time * fog1ySpeed + fogImage1offset.y;

@@ -89,7 +89,7 @@ namespace LansaRen.ThePurgeAR
             if (File.Exists(Application.persistentDataPath + fileNameString))
             {
                 BinaryFormatter bf = new BinaryFormatter { Binder = new GameDataBinder() };
-                FileStream file = File.Open(Application.persistentDataPath + fileNameString, FileMode.Open);
+                using FileStream file = File.Open(Application.persistentDataPath + fileNameString, FileMode.Open);
                 // Replaces the in-memory data entirely; nothing from the previous object is kept.
                 currentGameData = (GameData)bf.Deserialize(file);
                 file.Close();

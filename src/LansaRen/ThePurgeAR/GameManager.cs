@@ -571,7 +571,10 @@ namespace LansaRen.ThePurgeAR
 
         void Purge_Exit()
         {
-            musicManager.FadeOutMusic();
+            if (musicManager != null)
+            {
+                musicManager.FadeOutMusic();
+            }
             ambientSoundSystem.Stop();
         }
 
@@ -741,7 +744,7 @@ namespace LansaRen.ThePurgeAR
                 PurgeProperties extraPurge = new PurgeProperties();
                 extraPurge.purgeNumber = purgeNumber;
                 extraPurge.attackPoints = lastPurge.attackPoints;
-                extraPurge.maxAttackPoints = lastPurge.attackPoints;
+                extraPurge.maxAttackPoints = lastPurge.maxAttackPoints;
                 extraPurge.minRoundAttackPoints = lastPurge.minRoundAttackPoints;
                 extraPurge.numberDefenses = lastPurge.numberDefenses;
                 extraPurge.minActiveDefenses = lastPurge.minActiveDefenses;
@@ -1145,7 +1148,7 @@ namespace LansaRen.ThePurgeAR
                     }
                 }
             }
-            return didTouch;
+            return didTouch && hit.collider.gameObject.GetComponentInParent<DefenseItem>() != null;
         }
 
 

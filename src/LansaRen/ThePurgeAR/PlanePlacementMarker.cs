@@ -65,6 +65,8 @@ namespace LansaRen.ThePurgeAR
 
         private void OnDestroy()
         {
+            arPlane.updated -= OnPlaneUpdated;
+            arPlane.removed -= OnPlaneRemoved;
             Destroy(material);
             material = null;
         }
@@ -193,6 +195,9 @@ namespace LansaRen.ThePurgeAR
             material.color = new Color(material.color.r, material.color.g, material.color.b, 0);
 
             transform.localScale = new Vector3(arPlane.boundedPlane.Size.x, 1, arPlane.boundedPlane.Size.y);
+            // Until the plane's first update the marker holds where it starts.
+            nextPosition = transform.position;
+            nextScale = transform.localScale;
 
             arPlane.updated += OnPlaneUpdated;
 			arPlane.removed += OnPlaneRemoved;
