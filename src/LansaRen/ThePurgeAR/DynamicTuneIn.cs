@@ -3,7 +3,7 @@
  * cached texture to its callback at once; otherwise it creates a persistent loader object whose
  * Awake starts the download coroutine. The coroutine tries the web copy with a three-second
  * timeout and falls back to a bundled Resources image. It then sets ready, invokes the stored
- * callback and destroys its loader object.
+ * callbacks and destroys its loader object. A Load while a download runs only adds its callback.
  */
 using System;
 using System.Collections;
