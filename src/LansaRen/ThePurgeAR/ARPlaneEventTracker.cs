@@ -12,7 +12,7 @@ namespace LansaRen.ThePurgeAR
 {
     public class ARPlaneEventTracker : MonoBehaviour
     {
-        ARPlaneManager man;
+        ARPlaneManager planeManager;
 
         public static float planeDisplacementThreshold = 1f;
 
@@ -20,10 +20,10 @@ namespace LansaRen.ThePurgeAR
         {
             // Uses the first ARPlaneManager found in the scene; the handlers are attached once
             // here.
-            man = FindObjectOfType<ARPlaneManager>();
-            man.planeAdded += Man_planeAdded;
-            man.planeUpdated += Man_planeUpdated;
-            man.planeRemoved += Man_planeRemoved;
+            planeManager = FindObjectOfType<ARPlaneManager>();
+            planeManager.planeAdded += OnPlaneAdded;
+            planeManager.planeUpdated += OnPlaneUpdated;
+            planeManager.planeRemoved += OnPlaneRemoved;
         }
 
         void Start()
@@ -36,11 +36,11 @@ namespace LansaRen.ThePurgeAR
             
         }
 
-        void Man_planeUpdated(ARPlaneUpdatedEventArgs obj)
+        void OnPlaneUpdated(ARPlaneUpdatedEventArgs args)
         {
             // Distance in world units between where the plane was at its previous event and where
             // it is now.
-            var disp = (obj.plane.GetComponent<PlaneData>().position - obj.plane.transform.position).magnitude;
+            var disp = (args.plane.GetComponent<PlaneData>().position - args.plane.transform.position).magnitude;
             // With the default threshold of 1, drifts of 0.6 per update never warn because the
             // record is refreshed each time; only a single jump above 1 does.
             if (disp > planeDisplacementThreshold)
@@ -50,20 +50,20 @@ namespace LansaRen.ThePurgeAR
                     RequestRecalibration, true);
             }
             // Refreshed even after a warning, so the next comparison starts from the new position.
-            obj.plane.GetComponent<PlaneData>().position = obj.plane.transform.position;
+            args.plane.GetComponent<PlaneData>().position = args.plane.transform.position;
         }
 
-        void Man_planeAdded(ARPlaneAddedEventArgs obj)
+        void OnPlaneAdded(ARPlaneAddedEventArgs args)
         {
             Debug.Log("Plane Added");
             // The update handler reads this component, so planeAdded must have run for a plane
             // before its updates.
-            var data = obj.plane.gameObject.AddComponent<PlaneData>();
-            data.plane = obj.plane;
-            data.position = obj.plane.transform.position;
+            var data = args.plane.gameObject.AddComponent<PlaneData>();
+            data.plane = args.plane;
+            data.position = args.plane.transform.position;
         }
 
-        void Man_planeRemoved(ARPlaneRemovedEventArgs obj)
+        void OnPlaneRemoved(ARPlaneRemovedEventArgs args)
         {
             Debug.Log("Plane Removed");
         }

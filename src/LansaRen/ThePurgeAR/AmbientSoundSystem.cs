@@ -120,11 +120,11 @@ namespace LansaRen.ThePurgeAR
             }
             // The range is -1.5 to 1, so only the top 1 of 2.5 yields a sound: about a 40% chance
             // per check.
-            bool SirensPlay = Random.Range(-1.5f, 1f) > 0;
+            bool soundPlays = Random.Range(-1.5f, 1f) > 0;
             // The next checkpoint is set whether or not a sound plays, so a lost roll waits a full
             // interval.
             nextTimeCheck = DetermineTimeCheck();
-            if (!SirensPlay)
+            if (!soundPlays)
             {
                 return;
             }

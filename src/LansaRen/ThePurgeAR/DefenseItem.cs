@@ -378,15 +378,15 @@ namespace LansaRen.ThePurgeAR
         /// <summary>
         /// FSM Function - Applies the next damage event to an active defense.
         /// </summary>
-        /// <param name="dealthblow"></param>
-        public void NextEvent(bool dealthblow)
+        /// <param name="deathblow"></param>
+        public void NextEvent(bool deathblow)
         {
             //Sanity check.
             if (!activeDefense) return;
 
             ActiveDefenseProperties ad = (ActiveDefenseProperties)properties;
             remainingHealth -= ad.damageRate;
-            if (dealthblow) deathEventInProgress = true;
+            if (deathblow) deathEventInProgress = true;
             ChangeAnimation();
         }
 

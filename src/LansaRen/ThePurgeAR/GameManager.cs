@@ -1133,18 +1133,18 @@ namespace LansaRen.ThePurgeAR
             bool didTouch = Physics.Raycast(ray, out hit);
             if (didTouch)
             {
-                DefenseItem tempItem = hit.collider.gameObject.GetComponentInParent<DefenseItem>();
-                if(tempItem != null)
+                DefenseItem touchedItem = hit.collider.gameObject.GetComponentInParent<DefenseItem>();
+                if(touchedItem != null)
                 {
-                    if(tempItem == placementItem || tempItem == adjustedItem)
+                    if(touchedItem == placementItem || touchedItem == adjustedItem)
                     {
-                        tempItem.SelectItem(true);
+                        touchedItem.SelectItem(true);
                         
                     }
                     else if (fsm.State == States.Preparation && placementItem == null)
                     {
-                        adjustedItem = tempItem;
-                        tempItem.SelectItem(true);
+                        adjustedItem = touchedItem;
+                        touchedItem.SelectItem(true);
                     }
                 }
             }

@@ -76,8 +76,8 @@ namespace LansaRen.ThePurgeAR
             {
                 if(item.properties is InspirationalDefenseProperties)
                 {
-                    InspirationalDefenseProperties iP = (InspirationalDefenseProperties)item.properties;
-                    IP += iP.inspirationPoints;
+                    InspirationalDefenseProperties inspirationalProperties = (InspirationalDefenseProperties)item.properties;
+                    IP += inspirationalProperties.inspirationPoints;
                 }
             }
 
@@ -164,8 +164,8 @@ namespace LansaRen.ThePurgeAR
                     List<float> ratios = new List<float>();
                     float highestRatio = -1;
 
-                    int testDmgRate = 0;
-                    ActiveDefenseProperties testProperties = null;
+                    int highestRatioDmgRate = 0;
+                    ActiveDefenseProperties highestRatioProperties = null;
 
                     foreach(DefenseItemResult result in list)
                     {
@@ -176,20 +176,20 @@ namespace LansaRen.ThePurgeAR
                         if (dmgRatio > highestRatio)
                         {
                             highestRatio = dmgRatio;
-                            testDmgRate = properties.damageRate;
-                            testProperties = properties;
+                            highestRatioDmgRate = properties.damageRate;
+                            highestRatioProperties = properties;
                         }
                     }
 
                     int index = ratios.FindIndex(x => x == highestRatio);
-                    int test = Mathf.RoundToInt((1 - highestRatio) * testProperties.damageRate);
-                    if(test == 0)
+                    int addedDamage = Mathf.RoundToInt((1 - highestRatio) * highestRatioProperties.damageRate);
+                    if(addedDamage == 0)
                     {
-                        test = 1;
+                        addedDamage = 1;
                     }
 
-                    list[index].damage += test;
-                    if (WillDie(list[index], testProperties.CurrentHealth()))
+                    list[index].damage += addedDamage;
+                    if (WillDie(list[index], highestRatioProperties.CurrentHealth()))
                     {
                         willDie = true;
                     }
@@ -198,7 +198,7 @@ namespace LansaRen.ThePurgeAR
 
                     attacksRemaining++;
 
-                    Debug.Log("Forced to add additional AP to attack and added " + test + " damage to item " + testProperties.displayName + ".");
+                    Debug.Log("Forced to add additional AP to attack and added " + addedDamage + " damage to item " + highestRatioProperties.displayName + ".");
                 }
 
                 if (iterations > 100)
@@ -219,9 +219,9 @@ namespace LansaRen.ThePurgeAR
 
                 if (result.item.properties is ActiveDefenseProperties)
                 {
-                    ActiveDefenseProperties temp = (ActiveDefenseProperties)result.item.properties;
+                    ActiveDefenseProperties properties = (ActiveDefenseProperties)result.item.properties;
 
-                    temp.DamageDefense(result.damage);
+                    properties.DamageDefense(result.damage);
                 }
             }
 

@@ -13,13 +13,13 @@ namespace LansaRen.ThePurgeAR
         ScrollRect scrollRect;
         float scrollDisp = 0;
         float scrollClickThreshold = 0.01f;
-        Vector2 lastV2;
+        Vector2 lastScrollPosition;
 
         void Awake()
         {
             scrollRect = GetComponent<ScrollRect>();
             scrollRect.onValueChanged.AddListener(Scrolling);
-            lastV2 = new Vector2(999, 999);
+            lastScrollPosition = new Vector2(999, 999);
         }
 
         public void Update()
@@ -40,15 +40,15 @@ namespace LansaRen.ThePurgeAR
         {
         }
 
-        void Scrolling(Vector2 v2)
+        void Scrolling(Vector2 scrollPosition)
         {
-            if (lastV2.x == 999)
+            if (lastScrollPosition.x == 999)
             {
-                lastV2 = v2;
+                lastScrollPosition = scrollPosition;
                 return;
             }
 
-            float yDisp = Mathf.Abs(v2.y - lastV2.y);
+            float yDisp = Mathf.Abs(scrollPosition.y - lastScrollPosition.y);
 
             scrollDisp += yDisp;
 
@@ -61,7 +61,7 @@ namespace LansaRen.ThePurgeAR
                 }
             }
 
-            lastV2 = v2;
+            lastScrollPosition = scrollPosition;
         }
 
     }
