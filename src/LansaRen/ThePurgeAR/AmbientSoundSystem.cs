@@ -169,11 +169,9 @@ namespace LansaRen.ThePurgeAR
 
         float DetermineTimeCheck()
         {
-            var time = 0f;
             // With the defaults 10 and 5, a check at elapsed 30 schedules the next one between 35
             // and 45.
-            time = GameManager.instance.PurgeTimeElapsed + baseTimeCheckInterval + Random.Range(-1f, 1f) * deltaTimeCheckInterval;
-            return time;
+            return GameManager.instance.PurgeTimeElapsed + baseTimeCheckInterval + Random.Range(-1f, 1f) * deltaTimeCheckInterval;
         }
 
 

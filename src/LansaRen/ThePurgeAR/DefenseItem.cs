@@ -362,8 +362,7 @@ namespace LansaRen.ThePurgeAR
         public void ScaleItem(Vector2 currentTouchVector)
         {
             if (fsm.State != States.Scaling && fsm.State != States.RotatingScaling) return;
-            float scale = 0.0f;
-            scale = currentTouchVector.magnitude / originalTouchVector.magnitude;
+            float scale = currentTouchVector.magnitude / originalTouchVector.magnitude;
             modelParent.transform.localScale = Mathf.Clamp(startingScale * scale, baselineScale.x * 0.8f, baselineScale.x * 1.2f) * Vector3.one;
         }
 

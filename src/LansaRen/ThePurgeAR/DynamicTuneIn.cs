@@ -53,7 +53,7 @@ namespace LansaRen.ThePurgeAR
             GameObject go = new GameObject("DynamicTuneIn Image Loader");
             // Keeps the loader alive if the scene changes mid-download.
             DontDestroyOnLoad(go);
-            DynamicTuneIn temp = go.AddComponent<DynamicTuneIn>();
+            go.AddComponent<DynamicTuneIn>();
         }
 
         IEnumerator DownloadDynamicImage()

@@ -1052,8 +1052,7 @@ namespace LansaRen.ThePurgeAR
 
         void SelectPlane(Vector2 screenPoint, DefenseLocation location)
         {
-            List<ARRaycastHit> hitResults = new List<ARRaycastHit>();
-            hitResults = Utilities.CameraTrackablesHits(sessionOrigin, screenPoint, TrackableType.PlaneWithinBounds);
+            List<ARRaycastHit> hitResults = Utilities.CameraTrackablesHits(sessionOrigin, screenPoint, TrackableType.PlaneWithinBounds);
 
             if (location == DefenseLocation.floor)
             {

@@ -264,10 +264,9 @@ namespace LansaRen.ThePurgeAR
             int assignedEvents = 0;
             for (int i = 0; i < numWaves; i++)
             {
-                int num = eventsCounted;
-                eventsPerWave.Add(num);
+                eventsPerWave.Add(eventsCounted);
 
-                assignedEvents += num;
+                assignedEvents += eventsCounted;
             }
 
             iterations = 0;

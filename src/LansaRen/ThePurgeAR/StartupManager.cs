@@ -68,7 +68,7 @@ namespace LansaRen.ThePurgeAR
         {
             // The Analytics component is added when the object is built, before any other startup
             // step.
-            GameObject analyticsManager = new GameObject("Analytics", typeof(Analytics));
+            new GameObject("Analytics", typeof(Analytics));
         }
 
         void Start()
@@ -202,8 +202,7 @@ namespace LansaRen.ThePurgeAR
         void LoadPreferences()
         {
             // GetInt returns 0 when HowTo is absent, which reads as not skipping.
-            int x = PlayerPrefs.GetInt("HowTo");
-            skipHowTo = x == 0 ? false : true;
+            skipHowTo = PlayerPrefs.GetInt("HowTo") != 0;
 
             if (PlayerPrefs.HasKey("LoadingText"))
             {

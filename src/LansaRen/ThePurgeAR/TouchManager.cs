@@ -62,8 +62,7 @@ namespace LansaRen.ThePurgeAR
 
         bool TouchingUI(int fingerId)
         {
-            bool touchUI = EventSystem.current.IsPointerOverGameObject(fingerId);
-            return touchUI;
+            return EventSystem.current.IsPointerOverGameObject(fingerId);
         }
     }
 }

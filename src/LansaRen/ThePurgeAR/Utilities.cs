@@ -26,12 +26,9 @@ namespace LansaRen.ThePurgeAR
 
         public static void MakeButtonsInteractable(List<Button> buttons, bool interactable)
         {
-            int counter = 0;
-
             foreach (Button button in buttons)
             {
                 button.interactable = interactable;
-                counter++;
             }
         }
 
