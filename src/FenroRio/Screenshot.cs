@@ -51,8 +51,8 @@ namespace FenroRio
         	public NativeArray<byte> pictureData; // The target buffer for pictureData
 			public void Execute()
 			{
-            	var s_path = System.Text.Encoding.UTF8.GetString(picturePath.ToArray());
-				File.WriteAllBytes(s_path, pictureData.ToArray());
+            	var path = Encoding.UTF8.GetString(picturePath.ToArray());
+				File.WriteAllBytes(path, pictureData.ToArray());
 			}
 		}
 
@@ -141,8 +141,8 @@ namespace FenroRio
 
 			// UTF-8 can take several bytes for one character, so the buffer is sized by the byte
 			// count, and CopyFrom needs the two lengths to match exactly.
-			screenshotJob.picturePath = new NativeArray<byte>(System.Text.Encoding.UTF8.GetByteCount(sharedImagePath), Allocator.TempJob);
-			screenshotJob.picturePath.CopyFrom(System.Text.Encoding.UTF8.GetBytes(sharedImagePath));
+			screenshotJob.picturePath = new NativeArray<byte>(Encoding.UTF8.GetByteCount(sharedImagePath), Allocator.TempJob);
+			screenshotJob.picturePath.CopyFrom(Encoding.UTF8.GetBytes(sharedImagePath));
 
 			// Schedule the job
 			screenshotJobHandle = screenshotJob.Schedule();

@@ -55,13 +55,13 @@ namespace LansaRen.ThePurgeAR
         public void LearnMoreButton()
         {
             UIAudioManager.instance.PlaySound(UIClipType.buttonClick);
-            PopUpMessage.Show("LEAVING GAME", "You are about to exit The Purge AR. Room and object tracking may be impaired and require a calibration from the main menu upon returning to the app.", new Action(LearnMoreConfirm), true);
+            PopUpMessage.Show("LEAVING GAME", "You are about to exit The Purge AR. Room and object tracking may be impaired and require a calibration from the main menu upon returning to the app.", LearnMoreConfirm, true);
         }
 
         public void FullEpisodesButton()
         {
             UIAudioManager.instance.PlaySound(UIClipType.buttonClick);
-            PopUpMessage.Show("LEAVING GAME", "You are about to exit The Purge AR. Room and object tracking may be impaired and require a calibration from the main menu upon returning to the app.", new Action(FullEpisodesConfirm), true);
+            PopUpMessage.Show("LEAVING GAME", "You are about to exit The Purge AR. Room and object tracking may be impaired and require a calibration from the main menu upon returning to the app.", FullEpisodesConfirm, true);
         }
 
         void LearnMoreConfirm()

@@ -158,7 +158,7 @@ namespace LansaRen.ThePurgeAR
 
             if (unplayedClips.Count == 0)
                 RefreshUnplayedClips();
-            var clip = unplayedClips[UnityEngine.Random.Range(0, unplayedClips.Count)];
+            var clip = unplayedClips[Random.Range(0, unplayedClips.Count)];
             unplayedClips.Remove(clip);
 
             source.clip = clip.clip;

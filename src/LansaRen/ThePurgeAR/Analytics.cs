@@ -46,7 +46,7 @@ namespace LansaRen.ThePurgeAR
                     FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventAppOpen, new Parameter("app_version", Application.version), new Parameter("date", DateTime.UtcNow.ToString("R")));
                 // Set a flag here to indicate whether Firebase is ready to use by your app.
                 } else {
-                    UnityEngine.Debug.LogError(System.String.Format(
+                    Debug.LogError(string.Format(
                     "Could not resolve all Firebase dependencies: {0}", dependencyStatus));
                     // Firebase Unity SDK is not safe to use here.
                 }

@@ -56,14 +56,14 @@ namespace LansaRen.ThePurgeAR
 	    }
 
 	    IEnumerator FogRoutine(){
-            UnityEngine.Input.gyro.enabled = true;
+            Input.gyro.enabled = true;
 
             lastAttitude = Input.gyro.attitude; // container for rotation changes
 		    fogImage2uv.height = fogImage1uv.height = fogImage2uv.width = fogImage1uv.width = 1;
 
             while (true)
             {
-                Quaternion delta = UnityEngine.Input.gyro.attitude * Quaternion.Inverse(lastAttitude);
+                Quaternion delta = Input.gyro.attitude * Quaternion.Inverse(lastAttitude);
                 
                 fogImage1offset.x += -Mathf.DeltaAngle(0, delta.eulerAngles.y) * 0.01f;
                 fogImage1offset.y += Mathf.DeltaAngle(0, delta.eulerAngles.x) * 0.01f;

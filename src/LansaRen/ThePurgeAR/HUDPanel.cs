@@ -141,7 +141,7 @@ namespace LansaRen.ThePurgeAR
             ShowPlacementStatus(false);
         }
 
-        System.Collections.IEnumerator Preparation_Enter()
+        IEnumerator Preparation_Enter()
         {
             // When returning from Placement, the placement controls animate out for half a second
             // before the preparation elements appear.
@@ -207,7 +207,7 @@ namespace LansaRen.ThePurgeAR
             animator.SetTrigger("showPlacement");
         }
         
-        System.Collections.IEnumerator Commence_Enter()
+        IEnumerator Commence_Enter()
         {
             // Coming from Placement animates the placement controls out; coming from Preparation
             // hides the placement status instead.

@@ -140,7 +140,7 @@ namespace LansaRen.ThePurgeAR
                         }
                     }
 
-                    int allocatedAP = UnityEngine.Random.Range(minDamage, Mathf.Clamp(purgeProperties.maxAttackPoints - result.damage, 0, apRemaining));
+                    int allocatedAP = Random.Range(minDamage, Mathf.Clamp(purgeProperties.maxAttackPoints - result.damage, 0, apRemaining));
 
                     //Assign damage and att points remaining
 
@@ -279,7 +279,7 @@ namespace LansaRen.ThePurgeAR
                     if (assignedEvents < attacksRemaining)
                     {
                         int range = Mathf.RoundToInt((2 * ((i + 1) / (float)numWaves)));
-                        int addedEvents = (int)Mathf.Clamp01((Random.Range(0, range)));
+                        int addedEvents = (int)Mathf.Clamp01(Random.Range(0, range));
 
                         eventsPerWave[i] += addedEvents;
                         assignedEvents += addedEvents;
@@ -364,7 +364,7 @@ namespace LansaRen.ThePurgeAR
 
                 int timeRemainingAfterWave = purgeTimeRemaining - minTimeForRestWaves;
 
-                waveDur = Mathf.Clamp((int)(baseDuration * UnityEngine.Random.Range(50, 201) / 100), (int)aW.minTimeForAllEvents, timeRemainingAfterWave);
+                waveDur = Mathf.Clamp(baseDuration * Random.Range(50, 201) / 100, aW.minTimeForAllEvents, timeRemainingAfterWave);
                 aW.waveDuration = waveDur;
                 purgeTimeRemaining -= waveDur;
 
@@ -387,9 +387,9 @@ namespace LansaRen.ThePurgeAR
                     currTime += attackWaves[iterations - 1].waveDuration; //Add previous wave duration
                 }
 
-                int maxTime = Mathf.RoundToInt( (currTime + aW.waveDuration));
+                int maxTime = currTime + aW.waveDuration;
 
-                int bufferTime = Mathf.RoundToInt(aW.waveDuration * UnityEngine.Random.Range(0.6f, 0.9f)) + currTime;
+                int bufferTime = Mathf.RoundToInt(aW.waveDuration * Random.Range(0.6f, 0.9f)) + currTime;
                 int dt = aW.waveDuration / aW.events.Count;
 
                 int count = 0;
@@ -407,7 +407,7 @@ namespace LansaRen.ThePurgeAR
                 {
                     int relTime = eventItem.eventTime - currTime;
 
-                    float ratio = ((float)relTime - (float)extentTime) / ((float)maxTime - (float)currTime);
+                    float ratio = ((float)relTime - extentTime) / ((float)maxTime - currTime);
 
                     if(ratio <= 0)
                     {

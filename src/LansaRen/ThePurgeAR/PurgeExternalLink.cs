@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 namespace LansaRen.ThePurgeAR
 {
@@ -28,7 +27,7 @@ namespace LansaRen.ThePurgeAR
         {
             UIAudioManager.instance.PlaySound(UIClipType.buttonClick);
             this.url = url;
-            PopUpMessage.Show("EXTERNAL LINK WARNING", "The scene will need to be re-calibrated upon returning to the app.", new Action(GoToURLConfirm), true);
+            PopUpMessage.Show("EXTERNAL LINK WARNING", "The scene will need to be re-calibrated upon returning to the app.", GoToURLConfirm, true);
         }
 
         void GoToURLConfirm()

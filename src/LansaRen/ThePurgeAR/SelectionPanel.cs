@@ -290,7 +290,7 @@ namespace LansaRen.ThePurgeAR
             DefenseItemContentScroller.GoToIndex(itemIndex);
         }
 
-        void FadePanels(List<UnityEngine.UI.Button> buttonsToChange, bool fade)
+        void FadePanels(List<Button> buttonsToChange, bool fade)
         {
             foreach (Button button in buttonsToChange)
             {
