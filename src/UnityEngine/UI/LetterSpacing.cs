@@ -132,8 +132,7 @@ namespace UnityEngine.UI
                     UIVertex vert4 = verts[index4];
                     UIVertex vert5 = verts[index5];
 
-                    // Character i moves by letterSpacing*i - alignModifier; in the centred example
-                    // above the first character moves -8 and the last +8.
+                    // Character i moves by letterSpacing*i - alignModifier.
                     Vector3 modificator = Vector3.right * (letterSpacing * charIndex - alignModifier);
 
                     vert0.position += modificator;
