@@ -46,11 +46,11 @@ namespace UnityEngine
         }
 
         public static void RegisterScene(string name, Action build) { scenes.Add((name, build)); }
-        /// <summary>The host opens a scene at the end of this frame, dropping the loads the old one left queued.</summary>
+        /// <summary>The host loads a scene at once, as Start does scene 0, dropping the loads the old one left queued.</summary>
         public static void OpenScene(string name)
         {
             pendingLoads.Clear();
-            SceneManager.LoadScene(name);
+            LoadNow(SceneIndex(name));
         }
         public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
 

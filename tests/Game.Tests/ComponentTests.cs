@@ -54,7 +54,7 @@ namespace Game.Tests
         public void PreferenceIsWrittenAtStartAndScenesSwitchPreloadedOrByName()
         {
             using Session s = new Session(start: false);
-            s.Do("scene TuneInGraphicTest");
+            EngineHost.OpenScene("TuneInGraphicTest");
             Assert.False(PlayerPrefs.HasKey("LoadingText"));
             s.Do("frame");
             Assert.Equal("TUNE IN TONIGHT", PlayerPrefs.GetString("LoadingText"));
